@@ -36,9 +36,12 @@ namespace UnityEngine
             Input.mousePosition = click ?? Input.mousePosition;
 
             List<MonoBehaviour> behaviours = components.OfType<MonoBehaviour>().Where(b => b.gameObject.activeInHierarchy).ToList();
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => started.Add(b)).ToList())
+            foreach (MonoBehaviour behaviour in behaviours)
             {
-                call(behaviour, "Start");
+                if (started.Add(behaviour))
+                {
+                    call(behaviour, "Start");
+                }
             }
             foreach (MonoBehaviour behaviour in behaviours)
             {
