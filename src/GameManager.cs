@@ -114,6 +114,7 @@ public class GameManager : MonoBehaviour
         }
         winTimes++;
         diethTimes = 0;
+        isGameOver = true;
         return true;
     }
     // 游戏失败判断

@@ -104,7 +104,7 @@ public class HandleController : MonoBehaviour
             ftm.switchMark(cellPosition);
             ftm.clickMode = beforeMode;
         }
-        else if(whoClick == 2)
+        else if(whoClick == 2 && gm.isGameOver == false)
         {
             ftm.clickMode = 0;
             ftm.turnOverTile(cellPosition);

@@ -84,6 +84,13 @@ public class GameTests
         }
         scene.command("click 4 4", 0);
         Assert.Contains("WinPanel", status(scene));
+
+        // 赢了之后，点击和手柄 C 都不再翻开
+        scene.command("click 3 0", 0);
+        scene.command("c", 0);
+        Assert.Equal('#', board(scene)[4][3]);
+        Assert.DoesNotContain("LosePanel", status(scene));
+        Assert.Equal(1, scene.gm.winTimes);
     }
 
     [Fact]
