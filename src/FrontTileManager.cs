@@ -31,10 +31,10 @@ public class FrontTileManager : MonoBehaviour
     // 函数帧 //
     private void Update()
     {
-        moblieInputs();
+        mobileInputs();
     }
 
-    private void moblieInputs()
+    private void mobileInputs()
     {
         if (Input.GetMouseButtonDown(0) && clickMode == 0) // 鼠标左键按下动作
         {
@@ -184,7 +184,7 @@ public class FrontTileManager : MonoBehaviour
     // 传入的参数为鼠标的位置： 探索周围8个方块
     public void floodFill(Vector3Int mousePos)
     {
-        bool bonus = true; // 是否有地雷，默认没有地雷
+        bool noMineAround = true; // 是否有地雷，默认没有地雷
         Vector3Int[] pos =
         {
             new Vector3Int(mousePos.x - 1, mousePos.y + 1, 0),
@@ -204,12 +204,12 @@ public class FrontTileManager : MonoBehaviour
         {
             if (backTiles.GetTile(pos[i]) == btm.boomTile) // GetTile能拿到Grid坐标点的瓷砖
             {
-                bonus = false;
+                noMineAround = false;
             }
         }
 
         // 选中位置没有地雷
-        if (bonus)
+        if (noMineAround)
         {
             for (int i = 0; i < pos.Length; i++)
             {

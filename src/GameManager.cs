@@ -139,7 +139,7 @@ public class GameManager : MonoBehaviour
     }
 
     // 输入内容抓取
-    private void getDate()
+    private void getInputData()
     {
         string inputDate; //用于传输input的文本信息
 
@@ -185,7 +185,7 @@ public class GameManager : MonoBehaviour
     // 游戏函数：开启新游戏
     public void creatNewGame()
     {
-        getDate(); // 获取界面上的inputfield的信息
+        getInputData(); // 获取界面上的inputfield的信息
         initAll(); // 初始化游戏
 
         // 关闭隐藏面板
