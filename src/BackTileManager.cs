@@ -33,7 +33,7 @@ public class BackTileManager : MonoBehaviour
         // 将地雷随机摆放到地板砖层数中 //
         while (mineNumber > 0)
         {
-            int randomIndex = (int)Random.Range(0, mineBoard.Count);
+            int randomIndex = Random.Range(0, mineBoard.Count);
 
             if (mineBoard[randomIndex] != -1)
             {

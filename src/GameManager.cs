@@ -141,8 +141,6 @@ public class GameManager : MonoBehaviour
     // 输入内容抓取
     private void getInputData()
     {
-        string inputDate; //用于传输input的文本信息
-
         // 游戏秘籍 - 全力向你 - 锁帧操作
         if(inputSidelength.text == "520wcm1314052330" || inputMineNumbers.text == "520wcm1314052330")
         {
@@ -151,14 +149,12 @@ public class GameManager : MonoBehaviour
         }
 
         // 地雷数量的检查
-        inputDate = inputMineNumbers.text;
-        if (!int.TryParse(inputDate, out minenumbers))
+        if (!int.TryParse(inputMineNumbers.text, out minenumbers))
         {
             minenumbers = 10;
         }
 
-        inputDate = inputSidelength.text;
-        if (!int.TryParse(inputDate, out sidelength))
+        if (!int.TryParse(inputSidelength.text, out sidelength))
         {
             sidelength = 9;
         }

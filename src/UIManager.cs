@@ -45,8 +45,7 @@ public class UIManager : MonoBehaviour
         if (isGameStart)
         {
             time += Time.deltaTime;
-            int UItime = (int)time;
-            usingTimes.text = UItime.ToString() + " s";
+            usingTimes.text = ((int)time).ToString() + " s";
         }
     }
 
