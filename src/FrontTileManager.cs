@@ -95,7 +95,7 @@ public class FrontTileManager : MonoBehaviour
     // 方法 -- 开始 //
     private Vector3Int getMouseCellPosition()
     {
-        // RF:调用射线功能，转化鼠标位置为世界坐标
+        // 调用射线功能，转化鼠标位置为世界坐标
         Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         Vector3Int cellPos = frontTiles.WorldToCell(mousePos); //将世界坐标转换为Grid下的坐标
@@ -137,14 +137,14 @@ public class FrontTileManager : MonoBehaviour
             floodFill(mouseCellPos);
         }
 
-        // RF：游戏结束的判断
-        // RF：判断游戏是否获胜
+        // 游戏结束的判断
+        // 判断游戏是否获胜
         if (gm.isGameWin())
         {
             gm.gameOver(true);
         }
 
-        // RF：判断游戏是否失败
+        // 判断游戏是否失败
         if (gm.isGameLose())
         {
             gm.gameOver(false);
@@ -157,14 +157,14 @@ public class FrontTileManager : MonoBehaviour
         // 根据鼠标坐标来生成该位置地砖的Base(地雷基类，位置开关类)
         frontTileBase = frontTiles.GetTile(mouseCellPos);
 
-        // RF：如果表层存在方块
+        // 如果表层存在方块
         if (frontTileBase != null )
         {
             // 如果点击该位置上非点击切换状态 那么激活点击切换状态
             if (frontTileBase != coverElement[clickMode])
             {
                 frontTiles.SetTile(mouseCellPos, coverElement[clickMode]);
-                if (clickMode == 1) // ZF：如果模式1，那么还要计算地雷数量更新ui
+                if (clickMode == 1) // 如果模式1，那么还要计算地雷数量更新ui
                 {
                     uim.mineUpdate(false);
                 }
@@ -173,7 +173,7 @@ public class FrontTileManager : MonoBehaviour
             else
             {
                 frontTiles.SetTile(mouseCellPos, coverElement[0]);
-                if (clickMode == 1) // ZF：如果模式1，那么还要计算地雷数量更新ui
+                if (clickMode == 1) // 如果模式1，那么还要计算地雷数量更新ui
                 {
                     uim.mineUpdate(true);
                 }
